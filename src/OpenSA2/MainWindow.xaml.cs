@@ -74,7 +74,7 @@ namespace OpenSA2
                 {
                     Movesetselector.ItemsSource = node.Children;
                     Movesetselector.IsEnabled = true;
-                    setMoveset(new Moveset(node.Children[0]));
+                    setMoveset(new Moveset(node.Children[0].Children[0]));
                 }
                 else
                 {
@@ -129,6 +129,8 @@ namespace OpenSA2
 
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
+            Util.loadData();
+            OpenFile((sender as MenuItem).Header as String);
         }
 
         private void IFToggle_Checked(object sender, RoutedEventArgs e)
