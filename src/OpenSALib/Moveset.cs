@@ -52,8 +52,9 @@ namespace OpenSALib
                 if (statics != 0)
                     for (int j = 0; j < Int(d, 0x20 + statics + 4); j++)
                         Articles.Add(Int(d, 0x20 + Int(d, 0x20 + statics) + j * 4));
-                if (Int(d, header + 0x68) != 0)
-                    Articles.Add(Int(d, header + 0x68));
+                int entry = Int(d, header + 0x68);
+                if (entry != 0)
+                    Articles.Add(entry);
             }
         }
 
