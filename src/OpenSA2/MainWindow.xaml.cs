@@ -57,6 +57,7 @@ namespace OpenSA2
             DataContext = null;
             Movesetselector.ItemsSource = null;
             IFToggle.IsEnabled = false;
+            MainTabs.IsEnabled = false;
         }
 
         void OpenFile(String filename)
@@ -93,8 +94,10 @@ namespace OpenSA2
                 }
                 Settings.Default.Save();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                UnloadFile();
+                MessageBox.Show("Could not open " + filename + "\n" + e.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
