@@ -104,17 +104,13 @@ namespace OpenSA2
         void setMoveset(Moveset m)
         {
             DataContext = m;
-            Resources["Moveset"] = DataContext;
-            RawPresenter.m = DataContext as Moveset;
-            RawPresenter.currentAnimations = (DataContext as Moveset).SubactionFlags;
+            Resources["Moveset"] = m;
+            RawPresenter.m = m;
+            RawPresenter.currentAnimations = m.SubactionFlags;
 
             MainTabs.IsEnabled = true;
             //Only enable ArticleTab if Moveset has articles
-            if (DataContext.GetType() == typeof(Moveset))
-            {
-                Moveset m2 = DataContext as Moveset;
-                ArticleTab.IsEnabled = !(m2.Articles.Count == 0);
-            }
+            ArticleTab.IsEnabled = m.Articles.Count != 0;
         }
 
         private void TabItem_GotFocus(object sender, RoutedEventArgs e)
